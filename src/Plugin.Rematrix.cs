@@ -65,6 +65,10 @@ namespace ZenviNo
 
         internal int Selectindex = 0;
 
+        internal double SelectRow = 100, SelectCol = 100, SelectLen1 = 200, SelectLen2 = 400;
+
+        internal int RArraylen = 2, CArraylen = 2, rowOffset = 10, colOffset = 10;
+
         internal List<XYU> L_result0=new List<XYU>();
 
         internal XYU L_result1 = new XYU();
@@ -279,19 +283,22 @@ namespace ZenviNo
 
                     for (int i = 0; i < L_regions.Count; i++)
                     {
-                        HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[0].getRowsData()[7], L_regions[0].getColsData()[7],
+                        HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[7], L_regions[i].getColsData()[7],
                   out HTuple columnsTransdata, out HTuple rowsTransdata);
 
-                        HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[0].getRowsData()[9], L_regions[0].getColsData()[9],
+                        HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[9], L_regions[i].getColsData()[9],
                   out HTuple columnsTransdata1, out HTuple rowsTransdata1);
 
-                        HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[0].getRowsData()[4], L_regions[0].getColsData()[4],
+                        HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[4], L_regions[i].getColsData()[4],
                  out HTuple columnsTransdata2, out HTuple rowsTransdata2);
+
+                        HOperatorSet.AffineTransPixel(vectorToRigid, setmatrix[i].X_code, setmatrix[i].Y_code, out HTuple centerRow, out HTuple centerCol);
+                        newExpectCenterRow.Add(centerRow);
+                        newExpectCenterCol.Add(centerCol);
                     }
 
-                    // Regions are regenerated only when some already exist; each cell i reads
-                    // newExpectCenterRow[i] and newExpectCenterCol[i], so those lists need at
-                    // least setmatrix.Count entries.
+                    // Regions are regenerated only when some already exist, each cell i at its
+                    // stored centre moved by the pose change (newExpectCenterRow[i], newExpectCenterCol[i]).
                     if (L_regions.Count != 0)
                     {
                         L_regions.Clear();
