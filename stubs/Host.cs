@@ -170,7 +170,7 @@ namespace ZenviNo
                 job.Outputs["定位.位置列表"] = (DataType.Pose, poses);
                 job.Outputs["定位.位置"] = (DataType.Pose, poses.FirstOrDefault());
             }
-            catch (Exception) { }
+            catch (Exception) { } // a pose still being typed: the outputs keep the last whole list
         }
 
         void Edit()
