@@ -59,12 +59,10 @@ namespace Controls
         public LinkControls()
         {
             Controls.Add(box);
-            Height = box.Height;
             box.DropDown += (s, e) =>
             {
                 box.Items.Clear();
-                var job = Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text);
-                box.Items.AddRange(job.Outputs.Where(o => o.Value.Type == DataType).Select(o => (object)o.Key).ToArray());
+                box.Items.AddRange(UI_Tool.M_instance.SelectedJob().Outputs.Where(o => o.Value.Type == DataType).Select(o => (object)o.Key).ToArray());
             };
             box.SelectionChangeCommitted += (s, e) => { box.Text = (string)box.SelectedItem; LinkSet?.Invoke(this, e); };
             box.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) LinkSet?.Invoke(this, e); };

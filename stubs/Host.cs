@@ -84,7 +84,7 @@ namespace ZenviNo
 
         public abstract bool ExeModule();
 
-        public Cthread GetJoeName() => Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text);
+        public Cthread GetJoeName() => UI_Tool.M_instance.SelectedJob();
 
         public void AddOutPutParam(string name, string typeName, object value)
         {
@@ -159,6 +159,8 @@ namespace ZenviNo
             edit.Click += (s, e) => Edit();
             run.Click += (s, e) => Run();
         }
+
+        public Cthread SelectedJob() => Cthread.FindJobByName(jobView.SelectedNode.Text);
 
         /// <summary>Both pose outputs from the box: the list holds every pose, the single pose is the first.</summary>
         void SetPoses()
