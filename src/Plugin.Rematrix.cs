@@ -217,10 +217,9 @@ namespace ZenviNo
 
                             L_result1 = (XYU)sender1;
 
-                            // The single pose is appended to L_result0, so repeated fetches of a
-                            // single-pose link grow the list, while point1 always holds the newest
-                            // pose.
-                            L_result0.Add(L_result1);
+                            // A single pose replaces L_result0 with a list of just that pose, so
+                            // L_result0[0] and point1 both hold the newest pose.
+                            L_result0 = new List<XYU> { L_result1 };
                             point1.Point.X = L_result1.Point.X;
 
                             point1.Point.Y = L_result1.Point.Y;
@@ -349,8 +348,8 @@ namespace ZenviNo
                 GetImage();
 
 
-                // A missing image stops the run before any results or outputs are touched.
-                if (intpuimage == null)
+                // A missing or empty image stops the run before any results or outputs are touched.
+                if (intpuimage == null || !intpuimage.IsInitialized())
                 {
                     UI_Out.M_instance.Output("输入图像有误", Color.Red);
 
@@ -391,9 +390,12 @@ namespace ZenviNo
 
 
                     // Same zero-X convention as LoadFrom; when followed, the transform is built
-                    // from the first linked pose in L_result0.
+                    // from the first linked pose in L_result0, and each region is laid again at its
+                    // cell's stored centre moved by it.
                     if (point1.Point.X !=0)
                     {
+                        newExpectCenterRow.Clear(); newExpectCenterCol.Clear();
+                        List<ROI> moved = new List<ROI>();
                         for (int i = 0; i < L_regions.Count; i++)
                         {
                             HOperatorSet.VectorAngleToRigid(templatePose[0].Point.X, templatePose[0].Point.Y,
@@ -410,7 +412,12 @@ namespace ZenviNo
                             HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[4], L_regions[i].getColsData()[4],
                      out HTuple columnsTransdata2, out HTuple rowsTransdata2);
 
+                            HOperatorSet.AffineTransPixel(vectorToRigid, setmatrix[i].X_code, setmatrix[i].Y_code, out HTuple centerRow, out HTuple centerCol);
+                            newExpectCenterRow.Add(centerRow);
+                            newExpectCenterCol.Add(centerCol);
+                            UI_Rematrix.Instance.hWindow_Final1.viewWindow.genRect2(centerRow, centerCol, setmatrix[i].Phi, setmatrix[i].Length1, setmatrix[i].Length2, ref moved);
                         }
+                        L_regions = moved;
                     }
 
                     for (int i = 0; i < L_regions.Count; i++)
@@ -437,16 +444,16 @@ namespace ZenviNo
                         // one region per entry in L_regions.
                         ModelHregion.Add(L_regions[i].getRegion());
                     }
-                    // Each result copies X_code into the row field and Y_code into the column
-                    // field, with the cell's Phi as the angle.
+                    // Each result takes the cell's centre, moved when a pose is followed (X_code into
+                    // the row field, Y_code into the column field), with the cell's Phi as the angle.
                     for (int i = 0; i < setmatrix.Count; i++)
                     {
                         commonResult = new CommonResult();
                         commonResult.ProjectId = ModuleParam.ProjectID;
                         commonResult.Tooltype = ModuleParam.tooltype;
 
-                        commonResult.Q_ROW = setmatrix[i].X_code;
-                        commonResult.Q_COL = setmatrix[i].Y_code;
+                        commonResult.Q_ROW = point1.Point.X != 0 ? (double)newExpectCenterRow[i] : setmatrix[i].X_code;
+                        commonResult.Q_COL = point1.Point.X != 0 ? (double)newExpectCenterCol[i] : setmatrix[i].Y_code;
                         commonResult.Q_Angle = setmatrix[i].Phi;
 
                         ResultsList.Add(commonResult);

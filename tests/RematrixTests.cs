@@ -158,5 +158,26 @@ public class RematrixTests
 
         step.Linkstring = "图像采集.不存在";
         Assert.False(step.ExeModule());
+        step.Linkstring = null;
+        step.intpuimage = new HImage();
+        Assert.False(step.ExeModule());
+    }
+
+    [Fact]
+    public void RunMovesTheRegionsAndResultsByTheLinkedPoseChange()
+    {
+        var tool = Start();
+        var step = tool.step;
+        var editor = Edit(tool);
+        step.Linkstring0 = "定位.位置";
+        step.GetImage();
+        Click(editor, "更新基准");
+        Array(editor);
+        editor.Close();
+        var moved = step.setmatrix.Select(m => (m.X_code + 30, m.Y_code - 10)).ToList();
+        SetPoses(tool, "230,290,0");
+        Click(tool, "运行");
+        Assert.Equal(moved, tool.job.ResultsDic["矩形矩阵"].Select(r => (r.Q_ROW, r.Q_COL)));
+        Assert.Equal(moved, step.L_regions.Select(Centre));
     }
 }
