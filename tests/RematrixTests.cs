@@ -50,6 +50,15 @@ public class RematrixTests
         return dialog;
     }
 
+    // 跟随位置 = 定位.位置, 更新基准 at the pose 200,300,0, then the default 2×2 grid.
+    static void FollowThePoseAndLayAGrid(Rematrix step, UI_Rematrix editor)
+    {
+        step.Linkstring0 = "定位.位置";
+        step.GetImage();
+        Click(editor, "更新基准");
+        Array(editor);
+    }
+
     static void SetPoses(UI_Tool tool, string poses) => tool.poseBox.Text = poses;
 
     static (double Row, double Col) Centre(ViewWindow.Model.ROI roi) => (roi.getRowsData()[4], roi.getColsData()[4]);
@@ -128,10 +137,7 @@ public class RematrixTests
         var tool = Start();
         var step = tool.step;
         var editor = Edit(tool);
-        step.Linkstring0 = "定位.位置";
-        step.GetImage();
-        Click(editor, "更新基准");
-        Array(editor);
+        FollowThePoseAndLayAGrid(step, editor);
         var cells = step.setmatrix.Select(m => (m.X_code, m.Y_code)).ToList();
 
         SetPoses(tool, "230,290,0");
@@ -169,10 +175,7 @@ public class RematrixTests
         var tool = Start();
         var step = tool.step;
         var editor = Edit(tool);
-        step.Linkstring0 = "定位.位置";
-        step.GetImage();
-        Click(editor, "更新基准");
-        Array(editor);
+        FollowThePoseAndLayAGrid(step, editor);
         editor.Close();
         var moved = step.setmatrix.Select(m => (m.X_code + 30, m.Y_code - 10)).ToList();
         SetPoses(tool, "230,290,0");
