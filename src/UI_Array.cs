@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
-using HalconDotNet;
 using Kintai.VisionCore.TriggerModuleObj;
 using Controls;
 
@@ -12,7 +10,7 @@ namespace ZenviNo
     {
         private static UI_Array m_instance;
         List<(double X, double Y)> resultMatrix = new List<(double, double)>();
-        Rematrix Array;
+        Rematrix rematrix;
         bool enable = false;
         private System.ComponentModel.IContainer components = null;
         #region    构造函数
@@ -37,7 +35,7 @@ namespace ZenviNo
         {
             // SelectRow is the X start and SelectCol the Y start. The result replaces any earlier
             // grid rather than adding to it.
-            resultMatrix = GenerateMatrix(Array.SelectRow, Array.SelectCol, Array.RArraylen, Array.CArraylen, Array.rowOffset, Array.colOffset);
+            resultMatrix = GenerateMatrix(rematrix.SelectRow, rematrix.SelectCol, rematrix.RArraylen, rematrix.CArraylen, rematrix.rowOffset, rematrix.colOffset);
             Variable(1);
         }
     
@@ -45,33 +43,33 @@ namespace ZenviNo
         {
             // The cast truncates, but DecimalPlaces is 0, so the value is whole. Counts range over
             // 0–100 and spacings over 0–1000.
-            Array.RArraylen = (int)value;
+            rematrix.RArraylen = (int)value;
         }
 
         private void UI_Array_Load(object sender, EventArgs e)
         {//初始化设置
 
-            // Array must be set before the spin boxes are loaded, because their ValueChanged
+            // rematrix must be set before the spin boxes are loaded, because their ValueChanged
             // handlers write through it.
-            Array = (Rematrix)ModuleObjBase;
-            cNumericUpDown1.Value = Array.RArraylen;
-            cNumericUpDown2.Value = Array.CArraylen;
-            cNumericUpDown3.Value = Array.rowOffset;
-            cNumericUpDown4.Value = Array.colOffset;
+            rematrix = (Rematrix)ModuleObjBase;
+            cNumericUpDown1.Value = rematrix.RArraylen;
+            cNumericUpDown2.Value = rematrix.CArraylen;
+            cNumericUpDown3.Value = rematrix.rowOffset;
+            cNumericUpDown4.Value = rematrix.colOffset;
         }
        
         private void cNumericUpDown2_ValueChanged(double value)
         {
-            Array.CArraylen = (int)value;
+            rematrix.CArraylen = (int)value;
         }
         private void cNumericUpDown3_ValueChanged(double value)
         {
-            Array.rowOffset = (int)value;
+            rematrix.rowOffset = (int)value;
         }
 
         private void cNumericUpDown4_ValueChanged(double value)
         {
-            Array.colOffset = (int)value;
+            rematrix.colOffset = (int)value;
         }
 
         /// <summary>
@@ -109,10 +107,10 @@ namespace ZenviNo
                 {
                     int a = dataGridView1.Rows.Add();
                     dataGridView1.Rows[a].Cells[0].Value = i;
-                    dataGridView1.Rows[a].Cells[1].Value = resultMatrix[i].Item1;
-                    dataGridView1.Rows[a].Cells[2].Value = resultMatrix[i].Item2;
-                    dataGridView1.Rows[a].Cells[3].Value = Array.SelectLen1;
-                    dataGridView1.Rows[a].Cells[4].Value = Array.SelectLen2;
+                    dataGridView1.Rows[a].Cells[1].Value = resultMatrix[i].X;
+                    dataGridView1.Rows[a].Cells[2].Value = resultMatrix[i].Y;
+                    dataGridView1.Rows[a].Cells[3].Value = rematrix.SelectLen1;
+                    dataGridView1.Rows[a].Cells[4].Value = rematrix.SelectLen2;
                 }
                 enable = true;
             }
@@ -128,14 +126,11 @@ namespace ZenviNo
         {
             for (int i = 0; i < resultMatrix.Count; i++)
             {
-                if (Array.setmatrix == null) Array.setmatrix = new List<matrix>();
+                if (rematrix.setmatrix == null) rematrix.setmatrix = new List<matrix>();
                 // The new point's index is the current count of setmatrix, so numbering continues
                 // after any points already there. If the grid was never generated, resultMatrix is
                 // empty and nothing is added, but the step dialog is still refreshed.
-                matrix matrix = new matrix(Array.setmatrix.Count, resultMatrix[i].Item1, resultMatrix[i].Item2, Array.SelectLen1, Array.SelectLen2);
-                {
-                    Array.setmatrix.Add(matrix);
-                }
+                rematrix.setmatrix.Add(new matrix(rematrix.setmatrix.Count, resultMatrix[i].X, resultMatrix[i].Y, rematrix.SelectLen1, rematrix.SelectLen2));
             }
             UI_Rematrix.Instance.LoadVariable(1);
             UI_Rematrix.Instance.GenRem(resultMatrix);
