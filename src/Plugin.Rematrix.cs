@@ -58,7 +58,7 @@ namespace ZenviNo
         private object sender = new object();
 
         [NonSerialized]
-        private object sender1 = new object();
+        private object linkedPose = new object();
 
 
 
@@ -78,7 +78,7 @@ namespace ZenviNo
         internal List<XYU> templatePose = new List<XYU>();
 
         [NonSerialized]
-        internal HImage intpuimage = new HImage();
+        internal HImage inputImage = new HImage();
 
         internal XYU point1=new XYU();
 
@@ -115,11 +115,11 @@ namespace ZenviNo
 
                 GetImage();
 
-                var X = new XYU();
+                var origin = new XYU();
 
-                templatePose.Clear(); X.Point.X = 0; X.Point.Y = 0;
+                templatePose.Clear(); origin.Point.X = 0; origin.Point.Y = 0;
 
-                templatePose.Add(X);
+                templatePose.Add(origin);
 
               
             }
@@ -172,7 +172,7 @@ namespace ZenviNo
 
                     // The linked output is cast straight to HImage; a value of another type throws
                     // here and is reported by the outer catch as a failed fetch.
-                    intpuimage = (HImage)sender;//获取变量空间
+                    inputImage = (HImage)sender;//获取变量空间
 
                 }
                 if (Linkstring0 != null)
@@ -180,9 +180,9 @@ namespace ZenviNo
 
                     DataType typeid = UI_Rematrix.Instance.linkControls2.DataType;
 
-                    sender1 = unitCell.GeOutPutParamByName(Linkstring0,typeid);
+                    linkedPose = unitCell.GeOutPutParamByName(Linkstring0,typeid);
 
-                    if (sender1==null)
+                    if (linkedPose==null)
                     {
                         UI_Out.M_instance.Output("链接模块不存在", Color.Red);
 
@@ -198,7 +198,7 @@ namespace ZenviNo
                             // The linked output may be a list of poses or a single pose; a failed
                             // list cast falls through to the catch, which reads it as one XYU
                             // instead.
-                            L_result0 = (List<XYU>)sender1;
+                            L_result0 = (List<XYU>)linkedPose;
 
                             // Only the first pose of the list drives following; an empty list
                             // leaves point1 at its previous value.
@@ -215,7 +215,7 @@ namespace ZenviNo
                         catch
                         {
 
-                            L_result1 = (XYU)sender1;
+                            L_result1 = (XYU)linkedPose;
 
                             // A single pose replaces L_result0 with a list of just that pose, so
                             // L_result0[0] and point1 both hold the newest pose.
@@ -237,7 +237,7 @@ namespace ZenviNo
 
 
 
-                if (intpuimage != null)
+                if (inputImage != null)
                 {
                     if (UI_Rematrix.Instance.Visible)
                     {
@@ -245,7 +245,7 @@ namespace ZenviNo
                         // job tree, so another job's image does not replace the visible one.
                         if (unitCell.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                         {
-                            UI_Rematrix.Instance.hWindow_Final1.HobjectToHimage(intpuimage);
+                            UI_Rematrix.Instance.hWindow_Final1.HobjectToHimage(inputImage);
                         }
                     }
                 }
@@ -349,7 +349,7 @@ namespace ZenviNo
 
 
                 // A missing or empty image stops the run before any results or outputs are touched.
-                if (intpuimage == null || !intpuimage.IsInitialized())
+                if (inputImage == null || !inputImage.IsInitialized())
                 {
                     UI_Out.M_instance.Output("输入图像有误", Color.Red);
 
@@ -357,13 +357,13 @@ namespace ZenviNo
                 }
 
 
-                if (intpuimage != null && intpuimage.IsInitialized())
+                if (inputImage != null && inputImage.IsInitialized())
                 {
 
                   
 
                     if (UI_Rematrix.Instance.Visible)
-                        UI_Rematrix.Instance.hWindow_Final1.HobjectToHimage(intpuimage);
+                        UI_Rematrix.Instance.hWindow_Final1.HobjectToHimage(inputImage);
 
 
                   // The same list object is registered in the job's result dictionary, so clearing

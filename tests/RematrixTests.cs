@@ -68,7 +68,7 @@ public class RematrixTests
     {
         var tool = Start();
         Assert.Equal("图像采集.图像", tool.step.Linkstring);
-        Assert.Same(tool.job.GeOutPutParamByName("图像采集.图像", DataType.Himage), tool.step.intpuimage);
+        Assert.Same(tool.job.GeOutPutParamByName("图像采集.图像", DataType.Himage), tool.step.inputImage);
     }
 
     [Fact]
@@ -165,7 +165,7 @@ public class RematrixTests
         step.Linkstring = "图像采集.不存在";
         Assert.False(step.ExeModule());
         step.Linkstring = null;
-        step.intpuimage = new HImage();
+        step.inputImage = new HImage();
         Assert.False(step.ExeModule());
     }
 
