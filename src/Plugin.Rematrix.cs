@@ -283,13 +283,13 @@ namespace ZenviNo
                     for (int i = 0; i < L_regions.Count; i++)
                     {
                         HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[7], L_regions[i].getColsData()[7],
-                  out HTuple columnsTransdata, out HTuple rowsTransdata);
+                  out HTuple rowsTransdata, out HTuple columnsTransdata);
 
                         HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[9], L_regions[i].getColsData()[9],
-                  out HTuple columnsTransdata1, out HTuple rowsTransdata1);
+                  out HTuple rowsTransdata1, out HTuple columnsTransdata1);
 
                         HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[4], L_regions[i].getColsData()[4],
-                 out HTuple columnsTransdata2, out HTuple rowsTransdata2);
+                 out HTuple rowsTransdata2, out HTuple columnsTransdata2);
 
                         HOperatorSet.AffineTransPixel(vectorToRigid, setmatrix[i].X_code, setmatrix[i].Y_code, out HTuple centerRow, out HTuple centerCol);
                         newExpectCenterRow.Add(centerRow);
@@ -404,13 +404,13 @@ namespace ZenviNo
 
 
                             HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[7], L_regions[i].getColsData()[7],
-                        out HTuple columnsTransdata, out HTuple rowsTransdata);
+                        out HTuple rowsTransdata, out HTuple columnsTransdata);
 
                             HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[9], L_regions[i].getColsData()[9],
-                          out HTuple columnsTransdata1, out HTuple rowsTransdata1);
+                          out HTuple rowsTransdata1, out HTuple columnsTransdata1);
 
                             HOperatorSet.AffineTransPixel(vectorToRigid, L_regions[i].getRowsData()[4], L_regions[i].getColsData()[4],
-                     out HTuple columnsTransdata2, out HTuple rowsTransdata2);
+                     out HTuple rowsTransdata2, out HTuple columnsTransdata2);
 
                             HOperatorSet.AffineTransPixel(vectorToRigid, setmatrix[i].X_code, setmatrix[i].Y_code, out HTuple centerRow, out HTuple centerCol);
                             newExpectCenterRow.Add(centerRow);
