@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Windows.Forms;
 using HalconDotNet;
 using ViewWindow.Model;
 
@@ -53,9 +52,6 @@ namespace ZenviNo
         internal string Linkstring=null;
 
         internal string Linkstring0=null;
-
-        [NonSerialized]
-        private object sender = new object();
 
         [NonSerialized]
         private object linkedPose = new object();
@@ -167,12 +163,9 @@ namespace ZenviNo
 
                     DataType typeid = UI_Rematrix.Instance.linkControls1.DataType;
 
-                    sender = unitCell.GeOutPutParamByName(Linkstring,typeid);
-
-
                     // The linked output is cast straight to HImage; a value of another type throws
                     // here and is reported by the outer catch as a failed fetch.
-                    inputImage = (HImage)sender;//获取变量空间
+                    inputImage = (HImage)unitCell.GeOutPutParamByName(Linkstring,typeid);//获取变量空间
 
                 }
                 if (Linkstring0 != null)
@@ -459,12 +452,12 @@ namespace ZenviNo
                         ResultsList.Add(commonResult);
                     }
                     unitCell.ResultsDic[ModuleParam.ModuleName] = ResultsList;
-                    AddOutPutParam($"矩阵区域", DataType.Hregion.ToString(), ModelHregion);
+                    AddOutPutParam("矩阵区域", DataType.Hregion.ToString(), ModelHregion);
 
 
                     // The status output is written true only on success; the catch writes false so
                     // that following steps always see a status after an exception.
-                    AddOutPutParam("模块运行状态", DataType.Num.ToString(), true); ;
+                    AddOutPutParam("模块运行状态", DataType.Num.ToString(), true);
 
                 }
 
@@ -473,7 +466,7 @@ namespace ZenviNo
             catch (Exception ep)
             {
                 Log.SaveError(ep);
-                AddOutPutParam("模块运行状态", DataType.Num.ToString(), false); ;
+                AddOutPutParam("模块运行状态", DataType.Num.ToString(), false);
 
                 return false;
             }
